@@ -144,9 +144,9 @@ namespace DalvaRix.Common
                 strOutput =  regex.Replace(strOutput, aryRep[i]);
             }
 
-            strOutput.Replace("<", "");
-            strOutput.Replace(">", "");
-            strOutput.Replace("\r\n", "");
+            strOutput = strOutput.Replace("<", "");
+            strOutput = strOutput.Replace(">", "");
+            strOutput = strOutput.Replace("\r\n", "");
             return strOutput;
         }
 
