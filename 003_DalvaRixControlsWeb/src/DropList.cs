@@ -595,9 +595,10 @@ namespace DalvaRix.Controls.Web
             }
 
             nUpdateValue = sdn.ToString();
-            // Reads SText by the parent's ClientID plus "$SText", not by this control's own
-            // naming. The result is null when the field is absent.
-            nSUpdateValue = postCollection[this.Parent.ClientID+"$SText"];
+            // Reads SText under the hidden field's own UniqueID, so the field is created first.
+            // The result is null when the field is absent.
+            this.EnsureChildControls();
+            nSUpdateValue = postCollection[this._SText.UniqueID];
 
             if(nUpdateValue != string.Empty)
             {
