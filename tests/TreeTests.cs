@@ -73,7 +73,7 @@ namespace DalvaRix.Tests
             IWebElement panel = browser.FindElement(By.Id("divTreeview_pop"));
             Assert.False(panel.Displayed);
             browser.FindElement(By.Id("SearchImage_pop")).Click();
-            Assert.True(panel.Displayed);
+            this.site.Until(b => panel.Displayed);
             Node(browser, "dtree_pop", "Research").Click();
             this.site.Until(b => !panel.Displayed);
             Assert.Equal("Research", browser.FindElement(By.Id("unitName")).GetAttribute("value"));
@@ -86,6 +86,7 @@ namespace DalvaRix.Tests
             IWebDriver browser = this.site.Open("Trees.aspx");
             IWebElement panel = browser.FindElement(By.Id("divTreeview_popCheck"));
             browser.FindElement(By.Id("SearchImage_popCheck")).Click();
+            this.site.Until(b => panel.Displayed);
             Box(browser, "dtree_popCheck", "12").Click();
             panel.FindElement(By.CssSelector("input[value='选择']")).Click();
             Assert.False(panel.Displayed);
@@ -93,6 +94,7 @@ namespace DalvaRix.Tests
             Assert.Equal("11,13,12", browser.FindElement(By.Id("unitCodes")).GetAttribute("value"));
 
             browser.FindElement(By.Id("SearchImage_popCheck")).Click();
+            this.site.Until(b => panel.Displayed);
             panel.FindElement(By.CssSelector("input[value='清除']")).Click();
             Assert.Equal("", browser.FindElement(By.Id("unitNames")).GetAttribute("value"));
             Assert.Equal("", browser.FindElement(By.Id("unitCodes")).GetAttribute("value"));
@@ -103,6 +105,7 @@ namespace DalvaRix.Tests
         {
             IWebDriver browser = this.site.Open("Area.aspx");
             browser.FindElement(By.Id("SearchImage_at_DTree1")).Click();
+            this.site.Until(b => b.FindElement(By.Id("divTreeview_at_DTree1")).Displayed);
             Plus(browser, "dtree_at_DTree1", "浙江省").Click();
             Plus(browser, "dtree_at_DTree1", "杭州市").Click();
             Node(browser, "dtree_at_DTree1", "西湖区").Click();
