@@ -105,8 +105,6 @@ namespace DalvaRix.Tests
         {
             ProcessStartInfo start = new ProcessStartInfo(program, arguments) { WorkingDirectory = this.run, RedirectStandardOutput = true, RedirectStandardError = true };
             Process process = Process.Start(start);
-            process.OutputDataReceived += (s, e) => { };
-            process.ErrorDataReceived += (s, e) => { };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             this.servers.Add(process);

@@ -56,14 +56,7 @@ DropList.prototype.InitControl = function ()
         chosen = this.ReadCookie();
     }
     this.Fill(0, chosen);
-    if (window.addEventListener)
-    {
-        window.addEventListener('load', function () { self.SetText(); }, false);
-    }
-    else
-    {
-        window.attachEvent('onload', function () { self.SetText(); });
-    }
+    window.addEventListener('load', function () { self.SetText(); }, false);
 };
 
 DropList.prototype.ChangeHandler = function (index)
