@@ -10,6 +10,7 @@ for project in "$here/../002_DalvaRixCommon/DalvaRix.Common.csproj" "$here/../00
     dotnet build "$project" -c Release -o "$here/bin"
 done
 run=$(mktemp -d)
+chmod 755 "$run"  # nginx started as root works as nobody and writes large posts under $run/body
 cat > "$run/nginx.conf" <<CONF
 daemon off;
 pid $run/nginx.pid;
