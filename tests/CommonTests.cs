@@ -63,6 +63,9 @@ namespace DalvaRix.Tests
         {
             Assert.Equal("<b>x</b>&lt;script&gt;alert(1)&lt;/script&gt;&lt;IFRAME src=a&gt;&lt;/iframe&gt;",
                 this.Call("FilterScript", "<b>x</b><script>alert(1)</script><IFRAME src=a></iframe>"));
+            // Unclosed tags and event handler attributes are encoded too.
+            Assert.Equal("<b>x</b>&lt;script src=a.js&gt;", this.Call("FilterScript", "<b>x</b><script src=a.js>"));
+            Assert.Equal("<b>x</b>&lt;img src=a.gif onload=show()&gt;", this.Call("FilterScript", "<b>x</b><img src=a.gif onload=show()>"));
         }
 
         [Fact]

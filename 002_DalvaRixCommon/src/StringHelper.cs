@@ -58,13 +58,14 @@ namespace DalvaRix.Common
         public string FilterScript(string strInput)
         {
             string enstr = strInput;
-            enstr = Regex.Replace(enstr, "<script.*?</script>", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            enstr = Regex.Replace(enstr, "<input.*?</input>", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            enstr = Regex.Replace(enstr, "<object.*?</object>", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            enstr = Regex.Replace(enstr, "<applet.*?</applet>", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            enstr = Regex.Replace(enstr, "<form.*?</form>", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            enstr = Regex.Replace(enstr, "<option.*?</option>", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            enstr = Regex.Replace(enstr, "<iframe.*?</iframe>", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            enstr = Regex.Replace(enstr, "<script(.*?</script>|[^>]*>?)", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            enstr = Regex.Replace(enstr, "<input(.*?</input>|[^>]*>?)", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            enstr = Regex.Replace(enstr, "<object(.*?</object>|[^>]*>?)", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            enstr = Regex.Replace(enstr, "<applet(.*?</applet>|[^>]*>?)", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            enstr = Regex.Replace(enstr, "<form(.*?</form>|[^>]*>?)", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            enstr = Regex.Replace(enstr, "<option(.*?</option>|[^>]*>?)", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            enstr = Regex.Replace(enstr, "<iframe(.*?</iframe>|[^>]*>?)", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            enstr = Regex.Replace(enstr, @"<[^>]*[\s/]on\w+\s*=[^>]*>?", new MatchEvaluator(this.ReplaceScript), RegexOptions.IgnoreCase);
             return enstr;
         }
 
@@ -158,7 +159,7 @@ namespace DalvaRix.Common
         /// <returns></returns>
         public static string SubString(string value, int Len)
         {
-            if (value.Length < Len)
+            if (value.Length <= Len)
             {
                 return value;
             }
