@@ -25,9 +25,13 @@ namespace DalvaRix.Tests
             Assert.Equal(3, Regex.Matches(page, "adl3_DP1_dl\\.AddSelect\\(").Count);
             Assert.Contains("adl3_DP1_dl.AddSelectItem('路南区','130200','130202');", page);
 
-            string posted = this.site.Post("Area.aspx", page, ("adl_DP1_prov", "110000"), ("adl_DP1_city", "110100"), ("adl$SText", "北京市,市辖区"));
+            string posted = this.site.Post("Area.aspx", page, ("adl_DP1_prov", "110000"), ("adl_DP1_city", "110100"), ("adl$DP1$SText", "北京市,市辖区"));
             Assert.StartsWith("110000,110100|北京市,市辖区|", SiteFixture.Text(posted, "result"));
             Assert.Contains("adl_DP1_dl.AddSelectItem('市辖区','110000','110100','true');", posted);
+
+            // A list with the same ID and another level has its own areas.
+            Assert.Contains("adl_DP1_dl.AddSelectItem('路南区','130200','130202');", this.site.Get("Levels.aspx"));
+            Assert.DoesNotContain("adl_DP1_dl.AddSelectItem('路南区'", this.site.Get("Area.aspx"));
         }
 
         [Fact]
@@ -41,11 +45,16 @@ namespace DalvaRix.Tests
             Assert.Contains("|河北省唐山市|", SiteFixture.Text(posted, "result"));
             Assert.Equal("TextChanged", SiteFixture.Text(posted, "changed"));
             Assert.Contains("<option selected>河北省</option>", posted);
-            Assert.Contains("<option value=\"河北省石家庄市\">石家庄市</option><option value=\"河北省唐山市\">唐山市</option>", posted);
+            Assert.Contains("<option value=\"河北省石家庄市\">石家庄市</option><option value=\"河北省唐山市\" selected>唐山市</option>", posted);
             Assert.DoesNotContain("杭州市</option>", posted);
 
             string again = this.site.Post("Area.aspx", posted, ("pc_p", "河北省"), ("pc", "河北省唐山市"));
             Assert.Equal("", SiteFixture.Text(again, "changed"));
+
+            // Inside a naming container the lists carry its names, and the city is read back.
+            Assert.Contains("<select id=\"box_pc\" name=\"box$pc\">", page);
+            string nested = this.site.Post("Area.aspx", page, ("box$pc_p", "浙江省"), ("box$pc", "浙江省杭州市"));
+            Assert.Contains("||浙江省杭州市|", SiteFixture.Text(nested, "result"));
         }
 
         [Fact]
@@ -55,6 +64,9 @@ namespace DalvaRix.Tests
             Assert.Contains("dat_DTree1.add('86','-1','地区列表');", page);
             Assert.Contains("dat_DTree1.add(\"330000\",\"86\",\"浙江省\"", page);
             Assert.Contains("dat_DTree1.add(\"330106\",\"330100\",\"西湖区\"", page);
+            // A tree with the same ID and another level has its own areas.
+            Assert.DoesNotContain("dat_DTree1.add(\"330106\"", this.site.Get("Levels.aspx"));
+            Assert.Contains("dat_DTree1.add(\"330106\"", this.site.Get("Area.aspx"));
 
             string posted = this.site.Post("Area.aspx", page, ("at$TextBox1", "西湖区"), ("at$HiddenField1", "330106"));
             Assert.EndsWith("|西湖区|330106", SiteFixture.Text(posted, "result"));

@@ -56,6 +56,11 @@ namespace DalvaRix.Tests
             Assert.Equal(DateTime.Today.ToString("yyyy-MM-20"), browser.FindElement(By.Id("dateBox")).GetAttribute("value"));
             Assert.False(browser.FindElement(By.Id("idCalendarBox")).Displayed);
             Assert.False(browser.FindElement(By.Id("idCover")).Displayed);
+
+            // ControlToBind naming a plain input, not a server control, fills that input.
+            browser.FindElement(By.CssSelector("#plainIcon a")).Click();
+            ClickDay(browser, "idCalendarBox", 21);
+            Assert.Equal(DateTime.Today.ToString("yyyy-MM-21"), browser.FindElement(By.Id("plainDate")).GetAttribute("value"));
         }
 
         [Fact]
@@ -85,6 +90,11 @@ namespace DalvaRix.Tests
             new Actions(browser).MoveToElement(browser.FindElement(By.Id("away"))).Perform();
             Assert.False(tip.Displayed);
             Assert.Equal("Title tip", titled.GetAttribute("title"));
+
+            // An HTML server control is bound as well.
+            new Actions(browser).MoveToElement(browser.FindElement(By.Id("htmlBox"))).Perform();
+            Assert.True(tip.Displayed);
+            Assert.Equal("Html tip", tip.Text);
         }
 
         [Fact]

@@ -55,13 +55,19 @@ namespace DalvaRix.Tests
             string page = this.site.Get("DropList.aspx");
             Assert.Contains("dl_dl.AddSelectItem('Apple','1','3');", page);
 
-            string posted = this.site.Post("DropList.aspx", page, ("dl_kind", "1"), ("dl_item", "3"), ("SText", "Fruit,Apple"));
+            string posted = this.site.Post("DropList.aspx", page, ("dl_kind", "1"), ("dl_item", "3"), ("dl$SText", "Fruit,Apple"));
             Assert.Equal("1,3|Fruit,Apple", SiteFixture.Text(posted, "result"));
             Assert.Equal("TextChanged", SiteFixture.Text(posted, "changed"));
+            Assert.Contains("dl_dl.AddSelectItem('Apple','1','3','true');", posted);
 
-            string again = this.site.Post("DropList.aspx", posted, ("dl_kind", "1"), ("dl_item", "3"), ("SText", "Fruit,Apple"));
+            string again = this.site.Post("DropList.aspx", posted, ("dl_kind", "1"), ("dl_item", "3"), ("dl$SText", "Fruit,Apple"));
             Assert.Equal("1,3|Fruit,Apple", SiteFixture.Text(again, "result"));
             Assert.Equal("", SiteFixture.Text(again, "changed"));
+
+            // Only the posted values are chosen again: "31" does not choose "3".
+            string other = this.site.Post("DropList.aspx", again, ("dl_kind", "1"), ("dl_item", "31"), ("dl$SText", "Fruit,Pear"));
+            Assert.Contains("dl_dl.AddSelectItem('Pear','1','31','true');", other);
+            Assert.Contains("dl_dl.AddSelectItem('Apple','1','3');", other);
         }
     }
 }

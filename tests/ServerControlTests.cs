@@ -55,6 +55,8 @@ namespace DalvaRix.Tests
         public void InputsReadBackWrappedTextCheckedItemsAndPostedDate()
         {
             string page = this.site.Get("Inputs.aspx");
+            // Text can be read on the first request, before the children exist.
+            Assert.Equal("2021-03-04", SiteFixture.Text(page, "result"));
             // Setting SelectedValues and SelectedTexts checks the matching items.
             Assert.Matches("<input id=\"cbl_1\"[^>]*checked", page);
             Assert.Matches("<input id=\"cbl_2\"[^>]*checked", page);
@@ -68,6 +70,8 @@ namespace DalvaRix.Tests
             string posted = this.site.Post("Inputs.aspx", page, ("wrap", "a b\r\nc"), ("plain", "a b\r\nc"), ("cbl$0", "a"), ("cbl$2", "c"),
                 ("pc$hiddenField", "2022-07-08"), ("submit", "OK"));
             Assert.Equal("ab<br /> c|a b\r\nc|a,c|A,C|2022-07-08|2022-07-08", SiteFixture.Text(posted, "result"));
+            // The wrapping box itself shows the text as it was typed.
+            Assert.Matches("<textarea[^>]* name=\"wrap\"[^>]*>\\s*a b\r\nc</textarea>", posted);
 
             string empty = this.site.Post("Inputs.aspx", page, ("pc$hiddenField", "not a date"), ("submit", "OK"));
             Assert.Equal("||||not a date|0001-01-01", SiteFixture.Text(empty, "result"));
@@ -90,6 +94,7 @@ namespace DalvaRix.Tests
             string page = this.site.Get("Templates.aspx");
             Assert.Matches("<span id=\"tt\">\\s*<b id=\"inner\">template body</b>\\s*</span>", page);
             Assert.Matches("<td width=\"100%\" height=\"84\">\\s*rounded text\\s*<span id=\"nested\">nested control</span>\\s*</td>", page);
+            Assert.Single(Regex.Matches(page, "rounded text"));
         }
 
         [Fact]
@@ -100,10 +105,12 @@ namespace DalvaRix.Tests
 
             string saved = this.site.PostFile("Upload.aspx", page, "up$SeaFileUpload1", "logo.gif", Encoding.ASCII.GetBytes("GIF89a"), ("up$Button1", "上传"));
             Assert.Equal("上传成功", SiteFixture.Text(saved, "up_Label1"));
+            Assert.Equal("~/upload/logo.gif", SiteFixture.Text(saved, "url"));
             Assert.Equal("GIF89a", File.ReadAllText(Path.Combine(folder, "logo.gif")));
 
             string wrongType = this.site.PostFile("Upload.aspx", page, "up$SeaFileUpload1", "run.exe", new byte[10], ("up$Button1", "上传"));
             Assert.Equal("上传失败，格式或大小不允许", SiteFixture.Text(wrongType, "up_Label1"));
+            Assert.Equal("", SiteFixture.Text(wrongType, "url"));
             string tooLarge = this.site.PostFile("Upload.aspx", page, "up$SeaFileUpload1", "big.gif", new byte[2048], ("up$Button1", "上传"));
             Assert.Equal("上传失败，格式或大小不允许", SiteFixture.Text(tooLarge, "up_Label1"));
             Assert.Equal(new[] { "logo.gif" }, Array.ConvertAll(Directory.GetFiles(folder), Path.GetFileName));

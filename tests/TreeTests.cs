@@ -36,6 +36,9 @@ namespace DalvaRix.Tests
             IWebDriver browser = this.site.Open("Trees.aspx");
             Assert.True(Node(browser, "dtree_tree", "Head office").Displayed);
             Assert.False(Node(browser, "dtree_tree", "Research").Displayed);
+            // NodeUrl takes the row's values URL-encoded; the link opens in NodeTarget.
+            Assert.Equal("show.aspx?n=Head+office", Node(browser, "dtree_tree", "Head office").GetDomAttribute("href"));
+            Assert.Equal("main", Node(browser, "dtree_tree", "Head office").GetDomAttribute("target"));
             Plus(browser, "dtree_tree", "Head office").Click();
             Assert.True(Node(browser, "dtree_tree", "Research").Displayed);
             Assert.True(Node(browser, "dtree_tree", "Sales").Displayed);
@@ -78,6 +81,14 @@ namespace DalvaRix.Tests
             this.site.Until(b => !panel.Displayed);
             Assert.Equal("Research", browser.FindElement(By.Id("unitName")).GetAttribute("value"));
             Assert.Equal("11", browser.FindElement(By.Id("unitCode")).GetAttribute("value"));
+
+            // A name with a quote reaches the fields whole.
+            browser.FindElement(By.Id("SearchImage_pop")).Click();
+            this.site.Until(b => panel.Displayed);
+            panel.FindElement(By.LinkText("Buyers' desk")).Click();
+            this.site.Until(b => !panel.Displayed);
+            Assert.Equal("Buyers' desk", browser.FindElement(By.Id("unitName")).GetAttribute("value"));
+            Assert.Equal("14", browser.FindElement(By.Id("unitCode")).GetAttribute("value"));
         }
 
         [Fact]

@@ -88,16 +88,15 @@ namespace DalvaRix.Controls.Web
         #region Provider
         /// <summary>
         /// Builds a flat table of PK_Area / AreaName / ParentArea rows from the embedded area XML,
-        /// then caches it application-wide under ID + "DropAreaDataTable". The cache key has only
-        /// the control ID, so two controls with the same ID but different ShowLevel share whichever
-        /// table was built first.
+        /// then caches it application-wide under ID + "DropAreaDataTable" + ShowLevel, so controls
+        /// with the same ID but different ShowLevel each get their own table.
         /// </summary>
         private System.Data.DataTable AreaDataTable
         {
             get
             {
                 System.Data.DataTable dt = null;
-                if (GetCache(this.ID + "DropAreaDataTable") == null)
+                if (GetCache(this.ID + "DropAreaDataTable" + this.ShowLevel) == null)
                 {
                     dt = new System.Data.DataTable();
 
@@ -173,11 +172,11 @@ namespace DalvaRix.Controls.Web
 
                     // Insert without an expiry, so the table stays until the cache evicts it or
                     // the application restarts.
-                    SetCache(this.ID + "DropAreaDataTable", dt);
+                    SetCache(this.ID + "DropAreaDataTable" + this.ShowLevel, dt);
                 }
                 else
                 {
-                    dt = (DataTable)GetCache(this.ID + "DropAreaDataTable");
+                    dt = (DataTable)GetCache(this.ID + "DropAreaDataTable" + this.ShowLevel);
                 }
 
                 return dt;

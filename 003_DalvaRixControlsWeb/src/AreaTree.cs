@@ -328,10 +328,9 @@ namespace DalvaRix.Controls.Web
             get
             {
                 DataTable dt = null;
-                // The table is cached in the application-wide cache under the control ID, so every
-                // instance and user with the same ID shares it. Changing ShowLevel later has no
-                // effect while an entry exists.
-                if (GetCache(this.ID + "TreeAreaDataTable") == null)//没有缓存
+                // The table is cached in the application-wide cache under the control ID and
+                // ShowLevel, so every instance and user with the same ID and level shares it.
+                if (GetCache(this.ID + "TreeAreaDataTable" + this.ShowLevel) == null)//没有缓存
                 {
                     dt = new DataTable();
                     dt.Columns.Add(new DataColumn("PK_Area", Type.GetType("System.String")));
@@ -393,11 +392,11 @@ namespace DalvaRix.Controls.Web
 
                     // Insert without an expiration keeps the table until the cache evicts it or
                     // the application restarts.
-                    SetCache(this.ID + "TreeAreaDataTable", dt);
+                    SetCache(this.ID + "TreeAreaDataTable" + this.ShowLevel, dt);
                 }
                 else//已经在缓存中
                 {
-                    dt = (DataTable)GetCache(this.ID + "TreeAreaDataTable");
+                    dt = (DataTable)GetCache(this.ID + "TreeAreaDataTable" + this.ShowLevel);
                 }
 
                 return dt;

@@ -47,6 +47,7 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             string csspath = Page.ClientScript.GetWebResourceUrl(GetType(), "DalvaRix.Controls.Web.CalendarIcon.css");
 
             System.Web.UI.HtmlControls.HtmlLink stylelink = new System.Web.UI.HtmlControls.HtmlLink();
@@ -65,9 +66,9 @@ namespace DalvaRix.Controls.Web
             //渲染日历容器、图片链接与图片
             output.Write("<div id=\"idCalendarBox\" style=\"BORDER-RIGHT: 2px outset; BORDER-TOP: 2px outset; DISPLAY: none; Z-INDEX: 1003; LEFT: 100px; BORDER-LEFT: 2px outset; BORDER-BOTTOM: 2px outset; POSITION: absolute; TOP: 100px\"></div>");
             output.Write("<iframe id=\"idCover\" frameborder=\"0\" style=\"display: none; Z-INDEX: 1; LEFT: 100px; POSITION: absolute; TOP: 100px\" src=\"_blank\"></iframe>");
-            // The client handler gets the bound control's ClientID; BoundControl is null when
-            // ControlToBind is unset or not found among the siblings.
-            output.Write("<a href=\"#\" onclick=\"funShowCalendar('','" + BoundControl.ClientID + "','" + IconID + "',5,6);return false;\">\r\n");
+            // The client handler gets the bound control's ClientID; when ControlToBind is unset or
+            // not found among the siblings, it gets ControlToBind itself as the element id.
+            output.Write("<a href=\"#\" onclick=\"funShowCalendar('','" + (BoundControl != null ? BoundControl.ClientID : ControlToBind) + "','" + IconID + "',5,6);return false;\">\r\n");
             output.Write("<img src=\"" + IconImageUrl + "\" name=\"" + IconID + "\" id=\"" + IconID + "\" border=\"0\" WIDTH=\"24\" HEIGHT=\"16\"></a>\r\n");
         }
 

@@ -101,6 +101,7 @@ namespace DalvaRix.Controls.Web
 
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             // Only WebControl and HtmlControl targets get handlers, since both expose Attributes.
             // Any other control type is left alone.
             if (BoundControl() is WebControl)

@@ -18,7 +18,7 @@ namespace DalvaRix.Controls.Web
     {
         #region ...
         private string _ControlToBind;
-        private WebControl _BoundControl;
+        private Control _BoundControl;
 
         /// <summary>
         /// A fresh GUID is made for every control instance, so it changes on every request.
@@ -33,6 +33,7 @@ namespace DalvaRix.Controls.Web
         /// <param name="e"></param>
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             string styleUrl = this.Page.ClientScript.GetWebResourceUrl(this.GetType(),"DalvaRix.Controls.Web.ControlTitleTips.css");
 
             System.Web.UI.HtmlControls.HtmlLink _styleLink = new System.Web.UI.HtmlControls.HtmlLink();
@@ -47,11 +48,17 @@ namespace DalvaRix.Controls.Web
             this.Page.Header.Controls.Add(new LiteralControl("<script type=\"text/javascript\" src=\"" + this.GetJsUrl() + "\" charset=\"gb2312\"></script>"));
 
             //绑定到指定控件
-            this.BoundControl.Attributes.Add("onmouseover","plts(document.getElementById('"+ this.BoundControl.ClientID +"'),event)");
-            this.BoundControl.Attributes.Add("onmousemove","moveToMouseLoc(event)");
-            this.BoundControl.Attributes.Add("onmouseout", "clearLoc(document.getElementById('" + this.BoundControl.ClientID + "'))");
-            // The tip text also goes into the native title attribute of the bound control.
-            this.BoundControl.Attributes.Add("title",this.TipsText);
+            // A WebControl or an HTML server control; nothing is bound when ControlToBind is unset
+            // or not found.
+            IAttributeAccessor bound = this.BoundControl as IAttributeAccessor;
+            if (bound != null)
+            {
+                bound.SetAttribute("onmouseover","plts(document.getElementById('"+ this.BoundControl.ClientID +"'),event)");
+                bound.SetAttribute("onmousemove","moveToMouseLoc(event)");
+                bound.SetAttribute("onmouseout", "clearLoc(document.getElementById('" + this.BoundControl.ClientID + "'))");
+                // The tip text also goes into the native title attribute of the bound control.
+                bound.SetAttribute("title",this.TipsText);
+            }
         }
         #endregion
 
@@ -110,7 +117,7 @@ namespace DalvaRix.Controls.Web
         /// <summary>
         /// 要绑定到的控件
         /// </summary>
-        private WebControl BoundControl
+        private Control BoundControl
         {
             get
             {
@@ -122,7 +129,7 @@ namespace DalvaRix.Controls.Web
                 {
                     // The lookup only searches the parent's naming container. The result is cached
                     // until ControlToBind names a different ID.
-                    this._BoundControl = (WebControl)this.Parent.FindControl(this.ControlToBind);
+                    this._BoundControl = this.Parent.FindControl(this.ControlToBind);
                 }
 
                 return this._BoundControl;

@@ -82,6 +82,7 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             //注册css
             RegStyleSheet();
             //注册js
@@ -995,9 +996,11 @@ namespace DalvaRix.Controls.Web
             else
             {
                 // NodeUrl is a template followed by column names, e.g.
-                // "show.aspx?id={0}&n={1}|Id|Name" on a row (5, x) gives "show.aspx?id=5&n=x";
-                // column values go in unencoded.
+                // "show.aspx?id={0}&n={1}|Id|Name" on a row (5, x y) gives "show.aspx?id=5&n=x+y":
+                // column values are URL-encoded, or, in a "javascript:" template, encoded for a
+                // JavaScript string (with '%' escaped, since the browser decodes the URL first).
                 string[] urlArray = returnVal.Split('|');
+                bool isScript = urlArray[0].StartsWith("javascript:", StringComparison.OrdinalIgnoreCase);
                 int urlCount = urlArray.Length;
 
                 if (urlCount > 1)
@@ -1006,6 +1009,7 @@ namespace DalvaRix.Controls.Web
                     for (int i = 1; i <= urlCount - 1; i++)
                     {
                         string rplStr = deptDr[urlArray[i]].ToString();
+                        rplStr = isScript ? HttpUtility.JavaScriptStringEncode(rplStr).Replace("%", "%25") : HttpUtility.UrlEncode(rplStr);
                         string rplNewStr = "{" + (i - 1) + "}";
                         returnVal = returnVal.Replace(rplNewStr, rplStr);
                     }
@@ -1042,9 +1046,9 @@ namespace DalvaRix.Controls.Web
                         string DataItemValue = SetDataItemText(atDrs[i], NodeValueField);
                         string DataItemDesc = SetDesciptionText(atDrs[i]);
                         string DataItemUrl = SetNodeUrl(atDrs[i]);
-                        // With no NodeTargetField every node opens its link in a frame named
-                        // "right"; NodeTarget is not read here.
-                        string nodeTarget = "right";
+                        // With no NodeTargetField every node opens its link in NodeTarget, or in a
+                        // frame named "right" when NodeTarget is empty.
+                        string nodeTarget = NodeTarget != "" ? NodeTarget : "right";
                         if (NodeTargetField != "")
                         {
                             nodeTarget = atDrs[i][NodeTargetField].ToString();
@@ -1126,10 +1130,10 @@ namespace DalvaRix.Controls.Web
                 // CheckedNodeText, so the text list is read only when the value list is empty.
                 if (CheckedNodeField != string.Empty)
                 {
-                    // The column must hold text that bool.Parse accepts ("True"/"False" in any
-                    // case); a null or any other value throws a FormatException and stops
-                    // rendering.
-                    returnVal = bool.Parse(deptDr[CheckedNodeField].ToString());
+                    // "True" in any case or "1" checks the node; null or any other value leaves
+                    // it unchecked.
+                    string flag = deptDr[CheckedNodeField].ToString();
+                    returnVal = flag == "1" || flag.Equals("true", StringComparison.OrdinalIgnoreCase);
                 }
                 else
                 {

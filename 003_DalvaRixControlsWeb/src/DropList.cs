@@ -12,7 +12,7 @@ namespace DalvaRix.Controls.Web
     /// </summary>
     [DefaultProperty("Text"),
         ToolboxData("<{0}:DropList runat=server></{0}:DropList>")]
-    public class DropList : WebControl, IPostBackDataHandler
+    public class DropList : WebControl, IPostBackDataHandler, INamingContainer
     {
         #region ...
         private HiddenField _SText;
@@ -48,6 +48,7 @@ namespace DalvaRix.Controls.Web
         /// <param name="e"></param>
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             RenderScript();
         }
 
@@ -58,6 +59,7 @@ namespace DalvaRix.Controls.Web
         {
             this.Controls.Clear();
             this._SText = new HiddenField();
+            // DropList is a naming container, so each one's field posts as its UniqueID + "$SText".
             this._SText.ID = "SText";
             this.Controls.Add(this._SText);
         }
@@ -131,7 +133,7 @@ namespace DalvaRix.Controls.Web
                 for(int i=0; i<=tArr.Length-1; i++)
                 {
                     // Each selected value is prefixed with a comma: "3,17" becomes ",3,17". The
-                    // row check below searches for "," plus the value.
+                    // row check below searches for "," plus the value plus ",".
                     tValue += "," + tArr[i];
                 }
             }
@@ -142,9 +144,9 @@ namespace DalvaRix.Controls.Web
             {
                 for(int i=0; i<=this.ListDataTable.Rows.Count-1; i++)
                 {
-                    // This is a substring match, so value "1" also matches inside ",17". Rows are
-                    // marked selected when any selected value starts with the row value.
-                    if(tValue.IndexOf("," + this.ListDataTable.Rows[i][this.ValueField].ToString()) > -1)
+                    // The value is matched whole, so value "1" does not match inside ",17,". Rows
+                    // are marked selected when any selected value equals the row value.
+                    if((tValue + ",").IndexOf("," + this.ListDataTable.Rows[i][this.ValueField].ToString() + ",") > -1)
                     {
                         output.Write(this.ClientID + "_dl.AddSelectItem('" + JsEncode(this.ListDataTable.Rows[i][this.TextField].ToString()) + "','" + JsEncode(this.ListDataTable.Rows[i][this.ParentField].ToString()) + "','" + JsEncode(this.ListDataTable.Rows[i][this.ValueField].ToString()) + "','true');\r\n");
                     }
@@ -585,9 +587,8 @@ namespace DalvaRix.Controls.Web
                 for(int i=0; i<=sArr.Length-1; i++)
                 {
                     string scid = postCollection[this.ClientID+"_"+sArr[i]];
-                    // A list that was not posted yields null, which is not equal to string.Empty.
-                    // It is then appended as an empty entry followed by a comma.
-                    if(scid != string.Empty)
+                    // A list that was not posted yields null and, like an empty one, is skipped.
+                    if(!string.IsNullOrEmpty(scid))
                     {
                         sdn.Append(scid).Append(",");
                     }

@@ -163,7 +163,6 @@ namespace DalvaRix.Controls.Web
             output.WriteLine(@"<td width=""8"" height=""8""><img src=""images/right_bottom.png"" alt=""right-bottom"" width=""8"" height=""8"" /></td>");
             output.WriteLine(@"</tr>");
             output.WriteLine(@"</table>");
-            output.Write(Text);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace DalvaRix.Controls.Web
         }
         private string AppendNextYear()
         {
-            return "&nbsp<a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, "NextYearClick") + "\" id=\"" + this.ClientID + "_btnPrevYear\">>></a>";
+            return "&nbsp<a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, "NextYearClick") + "\" id=\"" + this.ClientID + "_btnNextYear\">>></a>";
         }
         /// <summary>
         /// Only the two year arguments are handled here; every other argument goes to the base

@@ -79,6 +79,7 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             rp.DataSource = this.DataSource;
             rp.DataBind();
         }

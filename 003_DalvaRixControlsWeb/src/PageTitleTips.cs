@@ -15,6 +15,7 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             string cssPath = Page.ClientScript.GetWebResourceUrl(this.GetType(), "DalvaRix.Controls.Web.PageTitleTips.css");
             System.Web.UI.HtmlControls.HtmlLink css = new System.Web.UI.HtmlControls.HtmlLink();
             css.Href = cssPath;

@@ -33,6 +33,11 @@ namespace DalvaRix.Controls.Web
         private void LinkButtonBindData(object sender, EventArgs e)
         {
             LinkButton lkbutton = sender as LinkButton;
+            // The copy in MyRepeater's separate panel has no data item, so it stays unbound.
+            if (!(lkbutton.NamingContainer is IDataItemContainer))
+            {
+                return;
+            }
             // Eval fails if the DataItem lacks the column, and ToString throws on a null result.
             lkbutton.CommandArgument = DataBinder.Eval(lkbutton.NamingContainer, "DataItem." +_Code).ToString();
             lkbutton.Text = DataBinder.Eval(lkbutton.NamingContainer, "DataItem." + _Name).ToString();

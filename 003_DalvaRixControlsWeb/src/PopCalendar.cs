@@ -79,6 +79,7 @@ namespace DalvaRix.Controls.Web
         /// <param name="e"></param>
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             // Registering by type and resource means the script is included once per page, however
             // many calendars there are.
             this.Page.ClientScript.RegisterClientScriptResource(this.GetType(),"DalvaRix.Controls.Web.PopCalendar.js");
@@ -251,11 +252,10 @@ namespace DalvaRix.Controls.Web
         ]
         public string Text
         {
-            // Reading Text before child controls are created throws, because hiddenField and
-            // textBox are only made in CreateChildControls, and nothing here calls
-            // EnsureChildControls.
+            // Reading Text creates the child controls first, so it also works before they exist.
             get
             {
+                this.EnsureChildControls();
                 if (this.ReadOnly)
                 {
                     return hiddenField.Value;
@@ -282,6 +282,7 @@ namespace DalvaRix.Controls.Web
         /// <returns></returns>
         public string GetText()
         {
+            this.EnsureChildControls();
             if(this.ReadOnly)
             {
                 return this.hiddenField.Value;

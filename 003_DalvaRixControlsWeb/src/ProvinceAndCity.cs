@@ -101,9 +101,9 @@ namespace DalvaRix.Controls.Web
                 this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "PandC_clientScript", "");
             }
 
-            // The onChange handler looks up the city list by ID, not ClientID. This only works
-            // when ID equals the rendered id, which means outside a naming container.
-            output.Write("<select id=\""+this.ID+"_p\" name=\""+this.ID+"_p\" onChange=\"redirectff(this.options.selectedIndex,document.getElementById('"+this.ID+"'))\" ");
+            // The lists are named after UniqueID and ClientID, so the city list posts under this
+            // control's key inside a naming container too.
+            output.Write("<select id=\""+this.ClientID+"_p\" name=\""+this.UniqueID+"_p\" onChange=\"redirectff(this.options.selectedIndex,document.getElementById('"+this.ClientID+"'))\" ");
             if (this.CssClass!="")
             {
                 output.Write(" class=\""+CssClass+"\"");
@@ -135,7 +135,7 @@ namespace DalvaRix.Controls.Web
             }
             output.Write("</select>");
             output.Write("&nbsp;&nbsp;");
-            output.Write("<select id=\""+this.ID+"\" name=\""+this.ID+"\"");
+            output.Write("<select id=\""+this.ClientID+"\" name=\""+this.UniqueID+"\"");
             if (this.CssClass!="")
             {
                 output.Write(" class=\""+CssClass+"\"");
@@ -150,9 +150,9 @@ namespace DalvaRix.Controls.Web
                 ArrayList cb = (ArrayList)this.carr[s-1];
                 for (int i=0; i<cb.Count; i++)
                 {
-                    // The city options are rebuilt without a selected attribute, so the browser
-                    // shows the prompt after postback.
-                    output.Write("<option value=\""+this.parr[s-1].ToString() + cb[i].ToString()+"\">"+cb[i]+"</option>");
+                    // The posted city is selected again, so the next postback keeps it.
+                    string city = this.parr[s-1].ToString() + cb[i].ToString();
+                    output.Write("<option value=\""+city+"\""+(city == this.Text ? " selected" : "")+">"+cb[i]+"</option>");
                 }
             }
 

@@ -35,7 +35,7 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         [Browsable(true)]
         [Description("设置上传文件允许的格式，例如：.gif, .jpg, .png, .bmp，.doc，.ppt")]
-        [DefaultValue( ".gif, .jpg, .png, .bmp，.doc，.ppt")]
+        [DefaultValue(".gif,.jpg,.png,.bmp,.doc,.ppt")]
         public string fileAllowed
         {
             get { return _fileAllowed; }
@@ -47,7 +47,7 @@ namespace DalvaRix.Controls.Web
         /// 设置上传文件允许的大小，单位为KB，默认为2048
         /// </summary>
         [Browsable(true)]
-        [DefaultValue("~/upload/")]
+        [DefaultValue(2048)]
         [Description("设置上传文件允许的大小，单位为KB")]
         public int fileAllowedSize
         {
@@ -239,10 +239,11 @@ namespace DalvaRix.Controls.Web
                 this.fileUrl = fileUploadPath + this.fileName;
 
                 //检查文件格式是否接受
-                string[] aFileAllowed = fileAllowed.Split(',');
+                // Entries are separated by ',' or '，', each possibly with spaces around it.
+                string[] aFileAllowed = fileAllowed.Split(',', '，');
                 for (int i = 0; i < aFileAllowed.Length; i++)
                 {
-                    if (fileType == aFileAllowed[i])
+                    if (fileType == aFileAllowed[i].Trim())
                     {
                         isFlagAllow = true;
                     }
@@ -269,6 +270,9 @@ namespace DalvaRix.Controls.Web
             }
             else
             {
+                // Nothing was saved, so nothing describes a file.
+                this.fileName = this.fileType = this.fileUrl = string.Empty;
+                this.fileSize = 0;
                 label1.Text = "上传失败，格式或大小不允许";
             }
         }

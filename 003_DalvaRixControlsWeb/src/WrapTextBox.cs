@@ -9,18 +9,39 @@ namespace DalvaRix.Controls.Web
     [DefaultProperty("Text")]
     public class WrapTextBox : TextBox  //继承原文本框
     {
+        /// <summary>
+        /// True while the base text box renders or reads post data, so the box shows and compares
+        /// the raw input.
+        /// </summary>
+        private bool _RawText;
+
         public override string Text
         {
             get
             {
-                // Formatting happens on every read, so the raw input is only available through
-                // base.Text.
-                return format(base.Text);
+                // Formatting happens on every read from outside the box, so the raw input is only
+                // available through base.Text.
+                return _RawText ? base.Text : format(base.Text);
             }
             set
             {
                 base.Text = value;
             }
+        }
+
+        protected override void Render(HtmlTextWriter writer)
+        {
+            _RawText = true;
+            base.Render(writer);
+            _RawText = false;
+        }
+
+        protected override bool LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
+        {
+            _RawText = true;
+            bool changed = base.LoadPostData(postDataKey, postCollection);
+            _RawText = false;
+            return changed;
         }
 
         private string format(string msg)
@@ -43,7 +64,7 @@ namespace DalvaRix.Controls.Web
         [Category("外观")]
         [Description("是否启用生成换行符")]
         [Bindable(true)]
-        [DefaultValue("false")]
+        [DefaultValue(false)]
         public bool IsWrap
         {
             get { return _IsWrap; }

@@ -4,7 +4,8 @@
     {
         if (IsPostBack)
         {
-            result.Text = adl.Text + "|" + adl.SText + "|" + adl3.Text + "|" + adl3.SText + "|" + pc.Text + "|" + at.Text + "|" + at.Value;
+            result.Text = adl.Text + "|" + adl.SText + "|" + adl3.Text + "|" + adl3.SText + "|" + pc.Text + "|"
+                + ((DalvaRix.Controls.Web.ProvinceAndCity)box.FindControl("pc")).Text + "|" + at.Text + "|" + at.Value;
         }
     }
 
@@ -17,6 +18,7 @@
 <dr:AreaDropList ID="adl" runat="server" ShowLevel="2" />
 <dr:AreaDropList ID="adl3" runat="server" UseCookie="false" />
 <dr:ProvinceAndCity ID="pc" runat="server" OnTextChanged="pc_TextChanged" />
+<dr:TemplateTest ID="box" runat="server"><ItemTemplate><dr:ProvinceAndCity ID="pc" runat="server" /></ItemTemplate></dr:TemplateTest>
 <dr:AreaTree ID="at" runat="server" />
 <asp:Button ID="submit" runat="server" Text="OK" />
 <asp:Label ID="result" runat="server" EnableViewState="false" />

@@ -14,6 +14,9 @@
 <asp:TextBox ID="dateBox" runat="server" /><dr:CalendarIcon ID="ci" runat="server" ControlToBind="dateBox" />
 <asp:TextBox ID="tipsBox" runat="server" /><dr:ControlTips ID="ct" runat="server" ControlToBind="tipsBox" Text="Type your name" />
 <asp:TextBox ID="titleBox" runat="server" /><dr:ControlTitleTips ID="ctt" runat="server" ControlToBind="titleBox" TipsText="Title tip" />
+<input id="htmlBox" runat="server" /><dr:ControlTitleTips ID="htt" runat="server" ControlToBind="htmlBox" TipsText="Html tip" />
+<dr:ControlTitleTips ID="unbound" runat="server" />
+<input id="plainDate" /><dr:CalendarIcon ID="plainIcon" runat="server" ControlToBind="plainDate" />
 <p id="away">away</p>
 <asp:Button ID="submit" runat="server" Text="OK" />
 <asp:Label ID="result" runat="server" EnableViewState="false" />

@@ -13,7 +13,9 @@
             kinds.Rows.Add("2", "0", "Tools");
             kinds.Rows.Add("3", "1", "Apple");
             kinds.Rows.Add("4", "2", "Saw");
+            kinds.Rows.Add("31", "1", "Pear");
             dl.ListDataTable = kinds;
+            dl2.ListDataTable = kinds;
         }
     }
 
@@ -30,6 +32,7 @@
 <html><head runat="server"><title>DropList</title></head><body><form id="form1" runat="server">
 <dr:DropList ID="dl" runat="server" SelectItems="kind,item" ValueField="Id" TextField="Title" ParentField="Up"
     TopParentValue="0" PleaseSelect="--" UseCookie="false" OnTextChanged="dl_TextChanged" />
+<dr:DropList ID="dl2" runat="server" SelectItems="kind" ValueField="Id" TextField="Title" ParentField="Up" TopParentValue="0" UseCookie="false" />
 <asp:Label ID="result" runat="server" EnableViewState="false" />
 <asp:Label ID="changed" runat="server" EnableViewState="false" />
 </form></body></html>

@@ -7,6 +7,7 @@
             cbl.SelectedValues = "b,c";
             cbl2.SelectedTexts = "B";
             pc.SetTextBox("2021-03-04");
+            result.Text = pc.Text;
         }
         else
         {

@@ -13,6 +13,7 @@
             people.Rows.Add("1", "张三");
             people.Rows.Add("2", "李四");
             rep.DataSource = people;
+            DataBind();
         }
     }
 </script>

@@ -11,6 +11,7 @@
         units.Rows.Add("11", "10", "Research");
         units.Rows.Add("12", "10", "Sales");
         units.Rows.Add("13", "11", "Testing");
+        units.Rows.Add("14", "10", "Buyers' desk");
         tree.BindDataTable = units;
         checkTree.BindDataTable = units;
         pop.BindDataTable = units;
@@ -20,7 +21,7 @@
 <html><head runat="server"><title>Trees</title></head><body><form id="form1" runat="server">
 <h1>Trees</h1>
 <dr:DataTree ID="tree" runat="server" NodePKField="Code" NodeValueField="Code" NodeTextFiled="Name" ParentFiled="Up" RootNodePK="0"
-    DescriptionFiled="Code|Code" DescriptionTitle="Unit" />
+    DescriptionFiled="Code|Code" DescriptionTitle="Unit" NodeUrl="show.aspx?n={0}|Name" NodeTarget="main" />
 <dr:DataTree ID="checkTree" runat="server" NodePKField="Code" NodeValueField="Code" NodeTextFiled="Name" ParentFiled="Up" RootNodePK="0"
     AllOpen="true" ShowCheckBox="true" RelationParent="true" CheckedNodeValue="12" />
 <asp:TextBox ID="unitName" runat="server" /><asp:HiddenField ID="unitCode" runat="server" />
