@@ -89,7 +89,7 @@ namespace DalvaRix.Controls.Web
             {
                 DataTable tab = null;
 
-                if (GetCache(this.ID + "DropAreaDataTable") == null)
+                if (GetCache(this.ID + "DropAreaDataTable" + ShowLevel) == null)
                 {
                     tab = new DataTable();
                     tab.Columns.Add(new DataColumn("PK_Area", System.Type.GetType("System.String")));
@@ -159,11 +159,11 @@ namespace DalvaRix.Controls.Web
 
                     TextReader.Close();
 
-                    SetCache(this.ID + "DropAreaDataTable", tab);
+                    SetCache(this.ID + "DropAreaDataTable" + ShowLevel, tab);
                 }
                 else
                 {
-                    tab = (System.Data.DataTable)GetCache(this.ID + "DropAreaDataTable");
+                    tab = (System.Data.DataTable)GetCache(this.ID + "DropAreaDataTable" + ShowLevel);
                 }
 
                 return tab;

@@ -30,6 +30,7 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             string cssUrl = Page.ClientScript.GetWebResourceUrl(GetType(), "DalvaRix.Controls.Web.CalendarIcon.css");
             HtmlLink css = new HtmlLink();
             css.Href = cssUrl;
@@ -48,9 +49,9 @@ namespace DalvaRix.Controls.Web
             // with the same ids.
             output.Write("<div id=\"idCalendarBox\" style=\"BORDER-RIGHT: 2px outset; BORDER-TOP: 2px outset; DISPLAY: none; Z-INDEX: 1003; LEFT: 100px; BORDER-LEFT: 2px outset; BORDER-BOTTOM: 2px outset; POSITION: absolute; TOP: 100px\"></div>" );
             output.Write("<iframe id=\"idCover\" frameborder=\"0\" style=\"display: none; Z-INDEX: 1; LEFT: 100px; POSITION: absolute; TOP: 100px\" src=\"_blank\"></iframe>");
-            // BoundControl is null when ControlToBind is unset or not found among the siblings,
-            // and ClientID then throws during render.
-            output.Write("<a href=\"#\" onclick=\"funShowCalendar('','" + BoundControl.ClientID + "','" + IconID + "',5,6);return false;\">\r\n");
+            // When ControlToBind is unset or not found among the siblings, the handler gets
+            // ControlToBind itself as the element id.
+            output.Write("<a href=\"#\" onclick=\"funShowCalendar('','" + (BoundControl != null ? BoundControl.ClientID : ControlToBind) + "','" + IconID + "',5,6);return false;\">\r\n");
             output.Write("<img src=\"" + IconImageUrl + "\" name=\"" + IconID + "\" id=\"" + IconID + "\" border=\"0\" WIDTH=\"24\" HEIGHT=\"16\"></a>\r\n");
         }
 

@@ -17,7 +17,7 @@ namespace DalvaRix.Controls.Web
 
 		#region Private Variablies
         private string _ControlToBind;
-		private WebControl _BoundControl;
+		private Control _BoundControl;
 		#endregion
 
 
@@ -27,6 +27,7 @@ namespace DalvaRix.Controls.Web
 		/// </summary>
 		protected override void OnPreRender(EventArgs e)
 		{
+			base.OnPreRender(e);
 			string cssUrl = Page.ClientScript.GetWebResourceUrl(GetType(), "DalvaRix.Controls.Web.ControlTitleTips.css");
 			HtmlLink css = new HtmlLink();
 			css.Href = cssUrl;
@@ -38,13 +39,17 @@ namespace DalvaRix.Controls.Web
 				"<script type=\"text/javascript\" src=\"" + GetJsUrl() +
 						"\" charset=\"gb2312\"></script>"));
 
-			// Throws if ControlToBind is unset or names no sibling; a match that is not a
-			// WebControl fails the cast inside BoundControl.
-			BoundControl.Attributes.Add("onmouseover", "plts(document.getElementById('" + BoundControl.ClientID + "'),event)");
-			BoundControl.Attributes.Add("onmousemove", "moveToMouseLoc(event)");
-            BoundControl.Attributes.Add("onmouseout", "clearLoc(document.getElementById('" + BoundControl.ClientID + "'))");
-            // The title attribute carries the tip text that the script shows.
-            BoundControl.Attributes.Add("title", TipsText);
+			// A WebControl or an HTML server control; nothing is bound when ControlToBind is unset
+			// or names no sibling.
+			IAttributeAccessor bound = BoundControl as IAttributeAccessor;
+			if (bound != null)
+			{
+				bound.SetAttribute("onmouseover", "plts(document.getElementById('" + BoundControl.ClientID + "'),event)");
+				bound.SetAttribute("onmousemove", "moveToMouseLoc(event)");
+				bound.SetAttribute("onmouseout", "clearLoc(document.getElementById('" + BoundControl.ClientID + "'))");
+				// The title attribute carries the tip text that the script shows.
+				bound.SetAttribute("title", TipsText);
+			}
 		}
 
 		#region Properties
@@ -83,7 +88,7 @@ namespace DalvaRix.Controls.Web
             return Page.ClientScript.GetWebResourceUrl(GetType(), "DalvaRix.Controls.Web.ControlTitleTips.js");
         }
 
-		private WebControl BoundControl
+		private Control BoundControl
 		{
 			get
 			{
@@ -95,7 +100,7 @@ namespace DalvaRix.Controls.Web
 				// lookup.
 				if (_BoundControl == null || _BoundControl.ID != _ControlToBind)
 				{
-					_BoundControl = (WebControl)Parent.FindControl(ControlToBind);
+					_BoundControl = Parent.FindControl(ControlToBind);
 				}
 				return _BoundControl;
 			}

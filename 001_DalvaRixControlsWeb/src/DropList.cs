@@ -23,7 +23,7 @@ namespace DalvaRix.Controls.Web
     DefaultProperty("Text"),
     ToolboxData("<{0}:DropList runat=server></{0}:DropList>")
     ]
-    public class DropList : WebControl, IPostBackDataHandler
+    public class DropList : WebControl, IPostBackDataHandler, INamingContainer
     {
         /// <summary>
         /// Text
@@ -54,6 +54,7 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             RenderScript();
         }
 
@@ -62,6 +63,7 @@ namespace DalvaRix.Controls.Web
             this.Controls.Clear();
 
             _SText = new HiddenField();
+            // DropList is a naming container, so each one's field posts as its UniqueID + "$SText".
             _SText.ID = "SText";
             this.Controls.Add(_SText);
         }
@@ -117,13 +119,14 @@ namespace DalvaRix.Controls.Web
             {
                 for (int i = 0; i <= ListDataTable.Rows.Count - 1; i++)
                 {
-                    if (showItem.IndexOf("," + ListDataTable.Rows[i][this.ValueField].ToString()) > -1)
+                    // The value is matched whole, and the row's fields are encoded for JavaScript strings.
+                    if ((showItem + ",").IndexOf("," + ListDataTable.Rows[i][this.ValueField].ToString() + ",") > -1)
                     {
-                        output.Write(this.ClientID + "_dl.add('" + ListDataTable.Rows[i][this.TextField].ToString() + "','" + ListDataTable.Rows[i][this.ParentField].ToString() + "','" + ListDataTable.Rows[i][this.ValueField].ToString() + "','true');\r\n");
+                        output.Write(this.ClientID + "_dl.add('" + HttpUtility.JavaScriptStringEncode(ListDataTable.Rows[i][this.TextField].ToString()) + "','" + HttpUtility.JavaScriptStringEncode(ListDataTable.Rows[i][this.ParentField].ToString()) + "','" + HttpUtility.JavaScriptStringEncode(ListDataTable.Rows[i][this.ValueField].ToString()) + "','true');\r\n");
                     }
                     else
                     {
-                        output.Write(this.ClientID + "_dl.add('" + ListDataTable.Rows[i][this.TextField].ToString() + "','" + ListDataTable.Rows[i][this.ParentField].ToString() + "','" + ListDataTable.Rows[i][this.ValueField].ToString() + "');\r\n");
+                        output.Write(this.ClientID + "_dl.add('" + HttpUtility.JavaScriptStringEncode(ListDataTable.Rows[i][this.TextField].ToString()) + "','" + HttpUtility.JavaScriptStringEncode(ListDataTable.Rows[i][this.ParentField].ToString()) + "','" + HttpUtility.JavaScriptStringEncode(ListDataTable.Rows[i][this.ValueField].ToString()) + "');\r\n");
                     }
                 }
             }
@@ -505,7 +508,7 @@ namespace DalvaRix.Controls.Web
                 {
                     string postItem = postCollection[this.ClientID + "_" + allItems[i]];
 
-                    if (postItem != string.Empty)
+                    if (!string.IsNullOrEmpty(postItem))
                     {
                         sbItems.Append(postItem).Append(",");
                     }
@@ -516,7 +519,8 @@ namespace DalvaRix.Controls.Web
 
             currentText = sbItems.ToString();
 
-            currentSText = postCollection[this.Parent.ClientID + "$SText"];
+            EnsureChildControls();
+            currentSText = postCollection[_SText.UniqueID];
 
             if (currentText != string.Empty)
             {

@@ -121,9 +121,6 @@ namespace DalvaRix.Controls.Web
 
             // 代码结束
             output.WriteLine("</table>");
-
-            // 输出显示文本
-            output.Write( Text );
         }
 	}
 }

@@ -72,6 +72,7 @@ namespace DalvaRix.Controls.Web
 
 		protected override void OnPreRender(EventArgs e)
 		{
+			base.OnPreRender(e);
 			// Binds on every request from the stored table, so items exist again by the time
 			// ItemCommand is raised.
 			rp.DataSource = DataSource;
@@ -182,6 +183,11 @@ namespace DalvaRix.Controls.Web
 		private void LinkButtonBindData(object sender, System.EventArgs e)
 		{
 			LinkButton _lnkb = sender as LinkButton;
+			// The copy in the separate panel has no data item, so it stays unbound.
+			if (!(_lnkb.NamingContainer is IDataItemContainer))
+			{
+				return;
+			}
 			// Each data row needs Code and Name columns; a missing or null field throws.
 			_lnkb.CommandArgument = DataBinder.Eval(_lnkb.NamingContainer, "DataItem." + _Code).ToString();
 			_lnkb.Text = DataBinder.Eval(_lnkb.NamingContainer, "DataItem." + _Name).ToString();

@@ -17,6 +17,7 @@ namespace DalvaRix.Controls.Web
 		/// </summary>
 		protected override void OnLoad(EventArgs e)
 		{
+			base.OnLoad(e);
 			string cssUrl = Page.ClientScript.GetWebResourceUrl(GetType(), "DalvaRix.Controls.Web.PageTitleTips.css");
 			HtmlLink css = new HtmlLink();
 			css.Href = cssUrl;

@@ -98,6 +98,7 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             #region 注册客户端脚本
             Page.ClientScript.RegisterClientScriptResource(this.GetType(), "DalvaRix.Controls.Web.PopCalendar.js");
             #endregion
@@ -263,6 +264,7 @@ namespace DalvaRix.Controls.Web
             }
             get
             {
+                EnsureChildControls();
                 if (ReadOnly)
                 {
                     return hiddenField.Value;
@@ -280,6 +282,7 @@ namespace DalvaRix.Controls.Web
         /// <returns>日期格式字符串</returns>
         public string GetText()
         {
+            EnsureChildControls();
             if (ReadOnly)
             {
                 return hiddenField.Value;
@@ -307,7 +310,7 @@ namespace DalvaRix.Controls.Web
         {
             try
             {
-                return Convert.ToDateTime(textBox.Text);
+                return Convert.ToDateTime(GetText());
             }
             catch
             {

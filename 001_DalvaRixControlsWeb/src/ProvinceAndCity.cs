@@ -86,7 +86,7 @@ namespace DalvaRix.Controls.Web
 			}
 
 			//省
-			output.Write("<select id=\"" + ID + "_p\" name=\"" + ID + "_p\" onChange=\"redirectff(this.options.selectedIndex,document.getElementById('"+ID+"'))\" ");
+			output.Write("<select id=\"" + ClientID + "_p\" name=\"" + UniqueID + "_p\" onChange=\"redirectff(this.options.selectedIndex,document.getElementById('"+ClientID+"'))\" ");
 			if (CssClass!="")
 			{
 				output.Write(" class=\""+CssClass+"\"");
@@ -111,7 +111,7 @@ namespace DalvaRix.Controls.Web
 			output.Write("</select>");
 			output.Write("&nbsp;&nbsp;");			
 			//城市
-			output.Write("<select id=\"" + ID + "\" name=\"" + ID + "\"");
+			output.Write("<select id=\"" + ClientID + "\" name=\"" + UniqueID + "\"");
 			if (CssClass!="")
 			{
 				output.Write(" class=\""+CssClass+"\"");
@@ -123,9 +123,10 @@ namespace DalvaRix.Controls.Web
 				ArrayList forcity=(ArrayList)carr[index-1];
 				for (int i=0;i<forcity.Count;i++)
 				{
-					// Server-rendered cities have empty values, so a postback before any
-					// client-side change posts "".
-					output.Write("<option value=\"\">"+forcity[i]+"</option>");
+					// Server-rendered cities carry the province and city as their value, and the
+					// posted one is selected again, so the next postback keeps it.
+					string value = parr[index-1].ToString() + forcity[i];
+					output.Write("<option value=\"" + value + "\"" + (value == Text ? " selected" : "") + ">"+forcity[i]+"</option>");
 				}
 			}
 			output.Write("</select>");

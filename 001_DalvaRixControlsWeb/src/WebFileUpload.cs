@@ -84,11 +84,12 @@ namespace DalvaRix.Controls.Web
                 //文件的相对路径
                 fileUrl = fileUploadPath + fileName;
 
-                string[] allowedExtension = fileAllowed.Split(',');
+                // Entries are separated by ',' or '，', each possibly with spaces around it.
+                string[] allowedExtension = fileAllowed.Split(',', '，');
 
                 for (int i = 0; i < allowedExtension.Length; i++)
                 {
-                    if (fileExtend == allowedExtension[i])
+                    if (fileExtend == allowedExtension[i].Trim())
                     {
                         statempan = true;
                     }
@@ -107,6 +108,9 @@ namespace DalvaRix.Controls.Web
             }
             else
             {
+                // Nothing was saved, so nothing describes a file.
+                fileName = fileType = fileUrl = string.Empty;
+                fileSize = 0;
                 label1.Text = "上传失败，格式或大小不允许";
             }
         }
@@ -142,7 +146,7 @@ namespace DalvaRix.Controls.Web
         [
         Description("设置上传文件允许的格式，例如：.gif, .jpg, .png, .bmp，.doc，.ppt"),
         Browsable(true),
-        DefaultValue(".gif, .jpg, .png, .bmp，.doc，.ppt")
+        DefaultValue(".gif,.jpg,.png,.bmp,.doc,.ppt")
         ]
         public string fileAllowed
         {
@@ -162,7 +166,7 @@ namespace DalvaRix.Controls.Web
         [
         Description("设置上传文件允许的大小，单位为KB"),
         Browsable(true),
-        DefaultValue("~/upload/")
+        DefaultValue(2048)
         ]
         public int fileAllowedSize
         {

@@ -23,7 +23,7 @@ namespace DalvaRix.Controls.Web
         [
         Description("是否启用生成换行符"),
         Category("外观"),
-        DefaultValue("false"),
+        DefaultValue(false),
         Bindable(true)
         ]
         public bool IsWrap
@@ -32,16 +32,37 @@ namespace DalvaRix.Controls.Web
             get { return _IsWrap; }
         }
 
+        /// <summary>
+        /// True while the base text box renders or reads post data, so the box shows and compares
+        /// the raw input.
+        /// </summary>
+        private bool _RawText = false;
+
         public override string Text
         {
             get
             {
-                return format(base.Text);
+                return _RawText ? base.Text : format(base.Text);
             }
             set
             {
                 base.Text = value;
             }
+        }
+
+        protected override void Render(HtmlTextWriter writer)
+        {
+            _RawText = true;
+            base.Render(writer);
+            _RawText = false;
+        }
+
+        protected override bool LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
+        {
+            _RawText = true;
+            bool changed = base.LoadPostData(postDataKey, postCollection);
+            _RawText = false;
+            return changed;
         }
 
         private string format(string msg)
