@@ -16,7 +16,7 @@ namespace DalvaRix.Controls.Web
     ]
     public class ControlTitleTips : System.Web.UI.WebControls.WebControl
     {
-        #region ...
+        #region 字段
         private string _ControlToBind;
         private Control _BoundControl;
 
@@ -108,7 +108,7 @@ namespace DalvaRix.Controls.Web
         }
         #endregion
 
-        #region ...
+        #region 私有方法
         private string GetJsUrl()
         {
             return this.Page.ClientScript.GetWebResourceUrl(this.GetType(),"DalvaRix.Controls.Web.ControlTitleTips.js");

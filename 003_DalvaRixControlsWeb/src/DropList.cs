@@ -14,7 +14,7 @@ namespace DalvaRix.Controls.Web
         ToolboxData("<{0}:DropList runat=server></{0}:DropList>")]
     public class DropList : WebControl, IPostBackDataHandler, INamingContainer
     {
-        #region ...
+        #region 私有字段
         private HiddenField _SText;
         #endregion
 
@@ -538,8 +538,8 @@ namespace DalvaRix.Controls.Web
         }
         #endregion
 
-        #region ...
-        #region ...
+        #region 回发处理与脚本路径
+        #region TextChanged 事件
         /// <summary>
         /// 事件声明
         /// </summary>
@@ -566,7 +566,7 @@ namespace DalvaRix.Controls.Web
         }
         #endregion
 
-        #region ...
+        #region IPostBackDataHandler 成员
         public bool LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
         {
             //本控件的值

@@ -13,7 +13,7 @@ namespace DalvaRix.Controls.Web
     DefaultProperty("Text")]
     public class PopCalendar : WebControl, INamingContainer
     {
-        #region ...
+        #region 私有字段
         private int _TextBoxWidth = 100;
         /// <summary>
         /// This default is passed as-is to the client-side popUpCalendar, which interprets the
@@ -275,7 +275,7 @@ namespace DalvaRix.Controls.Web
 
         #endregion
     
-        #region ...
+        #region 方法
         /// <summary>
         /// 获取文本值
         /// </summary>
