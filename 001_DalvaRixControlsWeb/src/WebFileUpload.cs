@@ -56,7 +56,7 @@ namespace DalvaRix.Controls.Web
 
         protected void button1_Click(object sender, EventArgs e)
         {
-            bool statempan = false;
+            bool isFlagAllow = false;
             string path = HttpContext.Current.Server.MapPath(fileUploadPath);    //服务器保存路径  
 
             System.IO.DirectoryInfo thefolder = new System.IO.DirectoryInfo(path);
@@ -91,17 +91,17 @@ namespace DalvaRix.Controls.Web
                 {
                     if (fileExtend == allowedExtension[i].Trim())
                     {
-                        statempan = true;
+                        isFlagAllow = true;
                     }
                 }
 
                 if (fileSize / 1024 > fileAllowedSize)
                 {
-                    statempan = false;
+                    isFlagAllow = false;
                 }
             }
 
-            if (statempan == true)
+            if (isFlagAllow == true)
             {
                 seaFileUpload1.SaveAs(path + fileName);
                 label1.Text = "上传成功";

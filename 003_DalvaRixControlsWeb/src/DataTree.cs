@@ -888,24 +888,24 @@ namespace DalvaRix.Controls.Web
 
         private void InitJsList()
         {
-            string gridViewjs;
+            string jsTag;
             // The tips script and stylesheet are added only when a description field is set,
             // matching the useShowTips switch in InitDTree.
             if (DescriptionFiled != string.Empty)
             {
-                gridViewjs = "<script type=\"text/javascript\" src=\"" + MouseTipsJsUrl + "\" charset=\"gb2312\"></script>";
-                if (!CheckContainFile.CheckContainJsFile(gridViewjs, Page))
+                jsTag = "<script type=\"text/javascript\" src=\"" + MouseTipsJsUrl + "\" charset=\"gb2312\"></script>";
+                if (!CheckContainFile.CheckContainJsFile(jsTag, Page))
                 {
-                    JsList.Add(gridViewjs);
+                    JsList.Add(jsTag);
                 }
             }
 
-            gridViewjs = "<script type=\"text/javascript\" src=\"" + DTreeJsUrl + "\"></script>";
+            jsTag = "<script type=\"text/javascript\" src=\"" + DTreeJsUrl + "\"></script>";
             // The tree script is checked by its URL while the tips script above is checked by its
             // full tag text; both only keep a second copy out of the header.
             if (!CheckContainFile.CheckContainJsFile(DTreeJsUrl, Page))
             {
-                JsList.Add(gridViewjs);
+                JsList.Add(jsTag);
             }
         }
 
@@ -929,18 +929,18 @@ namespace DalvaRix.Controls.Web
 
         private void InitStyleSheetList()
         {
-            string GridViewCss = GetStyleSheetUrl();
-            if (!CheckContainFile.CheckContainStyle(GridViewCss, Page))
+            string treeCss = GetStyleSheetUrl();
+            if (!CheckContainFile.CheckContainStyle(treeCss, Page))
             {
-                StyleSheetList.Add(GridViewCss);
+                StyleSheetList.Add(treeCss);
             }
 
             if (DescriptionFiled != string.Empty)
             {
-                string osCss = Page.ClientScript.GetWebResourceUrl(this.GetType(), "DalvaRix.Controls.Web.MouseTips.MouseTips.css");
-                if (!CheckContainFile.CheckContainStyle(osCss, Page))
+                string tipsCss = Page.ClientScript.GetWebResourceUrl(this.GetType(), "DalvaRix.Controls.Web.MouseTips.MouseTips.css");
+                if (!CheckContainFile.CheckContainStyle(tipsCss, Page))
                 {
-                    StyleSheetList.Add(osCss);
+                    StyleSheetList.Add(tipsCss);
                 }
             }
         }

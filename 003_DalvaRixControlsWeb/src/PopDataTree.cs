@@ -311,21 +311,21 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         string GetBoundHFControlClientID()
         {
-            string astrRet = string.Empty;
+            string clientId = string.Empty;
             if (BoundaHFControl != null)
             {
-                astrRet = this.BoundaHFControl.ClientID;
+                clientId = this.BoundaHFControl.ClientID;
             }
-            return astrRet;
+            return clientId;
         }
         string GetBoundTextBoxControlClientID()
         {
-            string asdtRet = string.Empty;
+            string clientId = string.Empty;
             if (this.BoundaTextControl != null)
             {
-                asdtRet = this.BoundaTextControl.ClientID;
+                clientId = this.BoundaTextControl.ClientID;
             }
-            return asdtRet;
+            return clientId;
         }
     }
 }

@@ -162,29 +162,29 @@ namespace DalvaRix.Controls.Web
         private void GetPandC()
         {
             ArrayList cb = new ArrayList();
-            Assembly playerAssembly = Assembly.GetExecutingAssembly();
-            Stream xmlStream = playerAssembly.GetManifestResourceStream("DalvaRix.Controls.Web.ProvinceAndCity.xml");
-            XmlTextReader e = new XmlTextReader(xmlStream); 
-            while (e.Read()) 
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            Stream xmlStream = assembly.GetManifestResourceStream("DalvaRix.Controls.Web.ProvinceAndCity.xml");
+            XmlTextReader reader = new XmlTextReader(xmlStream); 
+            while (reader.Read()) 
             {
-                if (e.NodeType == XmlNodeType.Element && e.Name == "province")
+                if (reader.NodeType == XmlNodeType.Element && reader.Name == "province")
                 {
-                    this.parr.Add(e.GetAttribute("name"));
+                    this.parr.Add(reader.GetAttribute("name"));
                     cb = new ArrayList();
                 }
 
-                if (e.NodeType == XmlNodeType.Element && e.Name == "city")
+                if (reader.NodeType == XmlNodeType.Element && reader.Name == "city")
                 {
-                    cb.Add(e.GetAttribute("name"));
+                    cb.Add(reader.GetAttribute("name"));
                 }
 
-                if (e.NodeType == XmlNodeType.EndElement && e.Name == "province")
+                if (reader.NodeType == XmlNodeType.EndElement && reader.Name == "province")
                 {
                     // Added at the province end tag, so carr[i] holds the cities of parr[i].
                     this.carr.Add(cb);
                 }
             }
-            e.Close();
+            reader.Close();
         }
 
         #region 发生数据回发给服务端时触发事件
