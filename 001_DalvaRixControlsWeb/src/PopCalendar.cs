@@ -358,7 +358,6 @@ namespace DalvaRix.Controls.Web
 
         public override string GetDesignTimeHtml()
         {
-            System.Web.UI.Control ctrl = (System.Web.UI.Control)this.Component;
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
             sb.AppendFormat("<span style=\"display:block; text-align:center; font-size:14px; font-family: Arial; background-color: #eeeeee; padding:2px; border: #cccccc dotted 2px; width:160px; height:30px;line-height:30px;\">PageTitleTips-JavaCript</span>");

@@ -29,24 +29,18 @@ namespace DalvaRix.Controls.Web
         {
             get
             {
-                DropList dl;
-                dl = (DropList)this.FindControl("DP1");
-                return dl.Text;
+                return ((DropList)this.FindControl("DP1")).Text;
             }
             set
             {
-                DropList dl;
-                dl = (DropList)this.FindControl("DP1");
-                dl.Text = value;
+                ((DropList)this.FindControl("DP1")).Text = value;
             }
         }
         public string SText
         {
             get
             {
-                DropList dl;
-                dl = (DropList)this.FindControl("DP1");
-                return dl.SText;
+                return ((DropList)this.FindControl("DP1")).SText;
             }
         }
         /// <summary>

@@ -101,13 +101,11 @@ namespace DalvaRix.Controls.Web
         {
             get
             {
-                TextBox textBox = this.GetTextBox();
-                return textBox.Text;
+                return this.GetTextBox().Text;
             }
             set
             {
-                TextBox textBox = this.GetTextBox();
-                textBox.Text = value;
+                this.GetTextBox().Text = value;
             }
         }
         /// <summary>
@@ -179,13 +177,11 @@ namespace DalvaRix.Controls.Web
         {
             get
             {
-                HiddenField hf = GetHiddenField();
-                return hf.Value;
+                return GetHiddenField().Value;
             }
             set
             {
-                HiddenField hf = GetHiddenField();
-                hf.Value = value;
+                GetHiddenField().Value = value;
             }
         }
         /// <summary>
@@ -311,14 +307,12 @@ namespace DalvaRix.Controls.Web
 
         private TextBox GetTextBox()
         {
-            TextBox textBox = (TextBox)this.FindControl("TextBox1");
-            return textBox;
+            return (TextBox)this.FindControl("TextBox1");
         }
 
         private HiddenField GetHiddenField()
         {
-            HiddenField hidden = (HiddenField)this.FindControl("HiddenField1");
-            return hidden;
+            return (HiddenField)this.FindControl("HiddenField1");
         }
 
 

@@ -11,7 +11,6 @@ namespace DalvaRix.Controls.Web
         /// </summary>
         public override string GetDesignTimeHtml()
         {
-            Control PageTitleTipsControl = (Control)Component;  //获取要设计的组件，设置设计界面HTML代码 
             StringBuilder oBuilder = new StringBuilder(); //生成呈现的HTML代码
             oBuilder.AppendFormat("<span style=\"display:block; text-align:center; font-size:14px; font-family: Arial; background-color: #eeeeee; padding:2px; border: #cccccc dotted 2px; width:160px; height:30px;line-height:30px;\">PageTitleTips-JavaCript</span>");
             return oBuilder.ToString();
