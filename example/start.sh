@@ -6,7 +6,7 @@ set -eu
 here=$(cd "$(dirname "$0")" && pwd)
 port=${PORT:-8080}
 fcgi=${FCGI_PORT:-9000}
-for project in "$here/../002_DalvaRixCommon/DalvaRix.Common.csproj" "$here/../003_DalvaRixControlsWeb/DalvaRix.Controls.Web.csproj"; do
+for project in "$here/../DalvaRix.Common/DalvaRix.Common.csproj" "$here/../DalvaRix.Controls.Web/DalvaRix.Controls.Web.csproj"; do
     dotnet build "$project" -c Release -o "$here/bin"
 done
 run=$(mktemp -d)

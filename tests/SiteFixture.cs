@@ -40,7 +40,7 @@ namespace DalvaRix.Tests
         {
             string output = AppContext.BaseDirectory;
             string repo = output;
-            while (!Directory.Exists(Path.Combine(repo, "003_DalvaRixControlsWeb")))
+            while (!Directory.Exists(Path.Combine(repo, "DalvaRix.Controls.Web")))
             {
                 repo = Path.GetDirectoryName(repo.TrimEnd('/'));
             }
@@ -53,7 +53,7 @@ namespace DalvaRix.Tests
                 File.Copy(file, Path.Combine(this.Root, Path.GetFileName(file)));
             }
             File.Copy(Path.Combine(repo, "example", "Default.aspx"), Path.Combine(this.Root, "Example.aspx"));
-            foreach (string library in new[] { "002_DalvaRixCommon/bin/{0}/net48/DalvaRix.Common.dll", "003_DalvaRixControlsWeb/bin/{0}/net48/DalvaRix.Controls.Web.dll" })
+            foreach (string library in new[] { "DalvaRix.Common/bin/{0}/net48/DalvaRix.Common.dll", "DalvaRix.Controls.Web/bin/{0}/net48/DalvaRix.Controls.Web.dll" })
             {
                 string file = Path.Combine(repo, string.Format(library, configuration));
                 File.Copy(file, Path.Combine(this.Root, "bin", Path.GetFileName(file)));
